@@ -1,0 +1,5 @@
+namespace flakeStory.Models
+{
+    public enum SceneTypes { Commencement, Plot, Denouement }
+    public enum TimelineLinkType { Narration, Chronology }
+}
