@@ -40,7 +40,7 @@ public class FlakeContext : DbContext
     {
         if (!options.IsConfigured)
         {
-            options.UseSqlite($"Data Source={DbPath}").UseLazyLoadingProxies();
+            options.UseSqlite($"Data Source={DbPath}").UseLazyLoadingProxies(o => o.IgnoreNonVirtualNavigations());
         }
     }
 

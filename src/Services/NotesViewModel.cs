@@ -60,11 +60,12 @@ public partial class NotesViewModel : ObservableObject
         {
             return;
         }
+        Note note = SelectedNote;
         SelectedNote.PropertyChanged -= IsChanged;
         Notes.Remove(SelectedNote);
         using (FlakeContext db = dbContextFactory.CreateDbContext())
         {
-            db.Notes.Remove(SelectedNote);
+            db.Notes.Remove(note);
             db.SaveChanges();
             SelectedNote = null;
         }

@@ -40,7 +40,7 @@ namespace flakeStory
             services.AddSingleton<ISnackbarService, SnackbarService>();
             services.AddSingleton<IContentDialogService, ContentDialogService>();
             services.AddDbContextFactory<FlakeContext>(
-                null,
+                (Action<DbContextOptionsBuilder>?)null,
                 ServiceLifetime.Singleton
                 );
             services.AddSingleton<CharacterService>();
@@ -67,6 +67,7 @@ namespace flakeStory
             try
             {
                 InstalledDataStorage.Initialize();
+                ConfigureColors();
                  _host.Start();
             }
             catch (Exception ex)

@@ -26,6 +26,8 @@ namespace flakeStory
             using FlakeContext context = new();
             context.Database.Migrate();
             BaseSeed.Seed(context);
+            if (Directory.Exists("pictures"))
+                Services.FilesClearingService.ClearPictures(new(context.Books.AsNoTracking().ToList()));
             snackbarService.SetSnackbarPresenter(SnackbarPresenter);
 
             navigationService.SetNavigationControl(NavigationView);

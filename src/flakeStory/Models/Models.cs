@@ -5,7 +5,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using static CommonClasses.DataBaseClasses.SentenceStatistic;
 
 namespace flakeStory.Models;
 

@@ -36,9 +36,9 @@ public partial class ScenesViewModel : ObservableObject
 		this.book = book;
 		this.dbContextFactory = dbContextFactory;
 
-		SceneTypesList.Add(new SceneType { SceneTypeName = "Завязка", SceneTypes = SceneTypes.Denouement });
+		SceneTypesList.Add(new SceneType { SceneTypeName = "Завязка", SceneTypes = SceneTypes.Commencement });
 		SceneTypesList.Add(new SceneType { SceneTypeName = "Развитие", SceneTypes = SceneTypes.Plot });
-		SceneTypesList.Add(new SceneType { SceneTypeName = "Развязка", SceneTypes = SceneTypes.Commencement });
+		SceneTypesList.Add(new SceneType { SceneTypeName = "Развязка", SceneTypes = SceneTypes.Denouement });
 
 		using (FlakeContext c = dbContextFactory.CreateDbContext())
 		{

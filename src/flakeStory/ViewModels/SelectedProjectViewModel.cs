@@ -184,14 +184,14 @@ namespace flakeStory.ViewModels
             using var context = dbContextFactory.CreateDbContext();
             ExportService exportService = new ExportService(Project);
             exportService.Export(
-            charList: Characters,
-            sceneList: new ObservableCollection<Scene>(
+            characters: Characters,
+            scenes: new ObservableCollection<Scene>(
                 context.Scenes
                 .AsNoTracking()
                     .Where(i => i.BookId == Project.Id)
                     .OrderBy(i => i.SceneType)
                     .ToList()),
-            noteList: new ObservableCollection<Note>(
+            notes: new ObservableCollection<Note>(
                 context.Notes
                 .AsNoTracking()
                     .Where(i => i.BookId == Project.Id)

@@ -49,7 +49,7 @@ public sealed class TimelineConnectionViewModel : INotifyPropertyChanged
         }
     }
 
-    public Brush Stroke => Link.LinkType == TimelineLinkType.Narrative
+    public Brush Stroke => Link.LinkType == TimelineLinkType.Narration
         ? new SolidColorBrush(Color.FromRgb(242, 201, 76))
         : new SolidColorBrush(Color.FromRgb(38, 213, 190));
 
@@ -57,7 +57,7 @@ public sealed class TimelineConnectionViewModel : INotifyPropertyChanged
     public double Opacity => IsSelected ? 1 : 0.78;
     public int ZIndex => IsSelected ? 10 : 0;
 
-    public string Caption => Link.LinkType == TimelineLinkType.Narrative
+    public string Caption => Link.LinkType == TimelineLinkType.Narration
         ? "Повествовательная связь"
         : "Хронологическая связь";
 
@@ -86,7 +86,7 @@ public sealed class TimelineConnectionViewModel : INotifyPropertyChanged
     }
 
     public static double GetAnchorY(TimelineLinkType linkType)
-        => linkType == TimelineLinkType.Narrative ? NarrationAnchorY : ChronologyAnchorY;
+        => linkType == TimelineLinkType.Narration ? NarrationAnchorY : ChronologyAnchorY;
 
     public void Detach()
     {
