@@ -20,7 +20,7 @@ namespace flakeStory.Services
         public void Export(ObservableCollection<CharacterDTO> characters, ObservableCollection<Scene> scenes, ObservableCollection<Note> notes)
         {
             var saveFile = new SaveFileDialog();
-            saveFile.FileName = $"Плани книги {book.Name}";
+            saveFile.FileName = $"План книги {book.Name}";
             saveFile.DefaultExt = ".docx";
             saveFile.Filter = "Word (.docx)|*.docx";
             saveFile.RestoreDirectory = true;

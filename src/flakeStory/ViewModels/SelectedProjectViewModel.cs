@@ -88,6 +88,10 @@ namespace flakeStory.ViewModels
                 }
 
                 Project = null;
+                Characters.Clear();
+                ScenesViewModel = null;
+                NotesViewModel = null;
+                TimelineViewModel = null;
 
                 bookService.LoadBooks();
             }
