@@ -18,13 +18,7 @@ public class SettingsService
     public Settings GetSetting()
     {
         using var dbContext = dbContextFactory.CreateDbContext();
-        var settings = dbContext.Settings.AsNoTracking().FirstOrDefault();
-        if (settings == null)
-        {
-            settings = new Settings();
-            dbContext.Settings.Add(settings);
-            dbContext.SaveChanges();
-        }
+        var settings = dbContext.Settings.AsNoTracking().First();
         settings.PropertyChanged += (_, _) =>
         {
             using var context = dbContextFactory.CreateDbContext();
