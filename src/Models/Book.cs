@@ -97,7 +97,7 @@ public partial class Book : ObservableObject
     const string unCompletedText = "Завершить книгу";
 
     [RelayCommand]
-    void CompleteBook()
+    async Task CompleteBook()
     {
         IsCompleted=!IsCompleted;
         var dlg = new MessageBox()
@@ -110,7 +110,7 @@ public partial class Book : ObservableObject
                     "После перезапуска программы эта книга больше не будет отображаться на главной странице программы.\r\n" +
                     "Если вы захотите снова её увидеть, включите соответствующую опцию в настройках."
             : "Книга снова готова к работе!";
-        dlg.ShowDialogAsync().Wait();
+        await dlg.ShowDialogAsync();
     }
 
     [RelayCommand]

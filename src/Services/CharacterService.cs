@@ -28,6 +28,8 @@ public class CharacterService
             {
                 character = MapCharacter(dbContext, dbCharacter);
                 characters.Add(character);
+                SubscribeToRelationDeletes(character);
+                character.PropertyChanged += IsCharacterChanged;
             }
         }
 

@@ -29,10 +29,11 @@ public class CharacterTests : TestDatabase
         hero.Name = "Алиса";
         hero.Appearance.Eyes = "серые";
         hero.Personality.Fear = "темнота";
+        new CharacterService(Factory).GetCharacter(hero.Id).Biography = "сирота";
 
         CharacterService service = new(Factory);
         CharacterDTO read = Assert.Single(service.GetCharacters(book));
-        Assert.Equal(("Алиса", "серые", "темнота"), (read.Name, read.Appearance.Eyes, read.Personality.Fear));
+        Assert.Equal(("Алиса", "серые", "темнота", "сирота"), (read.Name, read.Appearance.Eyes, read.Personality.Fear, read.Biography));
         service.RemoveService(read);
         Assert.Empty(new CharacterService(Factory).GetCharacters(book));
     }
@@ -60,6 +61,8 @@ public class CharacterTests : TestDatabase
         var reopened = new CharacterService(Factory).GetCharacters(book);
         Assert.Empty(reopened.Single(i => i.Id == alice.Id).Relationships);
         Assert.False(reopened.Single(i => i.Id == bob.Id).Relationships.Single().IsMutual);
+        new CharacterService(Factory).GetCharacter(bob.Id).Relationships.Single().DeleteItCommand.Execute(null);
+        Assert.Empty(new CharacterService(Factory).GetCharacters(book).Single(i => i.Id == bob.Id).Relationships);
     }
 
     [Fact]

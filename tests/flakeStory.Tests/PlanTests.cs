@@ -80,5 +80,13 @@ public class PlanTests : TestDatabase
         Assert.Equal(TimelineLinkType.Narration, left.Link.LinkType);
         TimelineEvent read = again.Events!.Single(i => i.Id == moved.Id);
         Assert.Equal((400d, 300d), (read.NodeX, read.NodeY));
+
+        foreach (string title in new[] { "D", "E" })
+        {
+            again.AddEventCommand.Execute(null);
+            again.SelectedEvent!.Title = title;
+        }
+        again.AddConnection(again.Events[3], again.Events[2], TimelineLinkType.Narration);
+        Assert.Equal("CAED", string.Concat(new TimelineViewModel(book, Factory).Events!.Select(i => i.Title)));
     }
 }

@@ -415,15 +415,20 @@ public partial class TimelineViewModel : ObservableObject
         HashSet<int> targetIds = Connections.Where(i => i.Link.LinkType == linkType)
             .Select(i => i.Link.ToEventId).ToHashSet();
         // 先頭になる出来事を見つけ、次々につながる順で1から番号を付け直します。
-        TimelineEvent? current = Events.FirstOrDefault(i => !targetIds.Contains(i.Id));
         HashSet<int> visitedIds = [];
         int order = 1;
-        while (current != null && visitedIds.Add(current.Id))
+        foreach (TimelineEvent head in Events.Where(i => !targetIds.Contains(i.Id) && Connections.Any(c =>
+                     c.Link.LinkType == linkType && c.Link.FromEventId == i.Id))
+                     .OrderBy(i => GetLegacyOrder(i, linkType)).ThenBy(i => i.Id))
         {
-            SetLegacyOrder(current, linkType, order++);
-            TimelineConnectionViewModel? nextConnection = Connections.FirstOrDefault(i =>
-                i.Link.LinkType == linkType && i.Link.FromEventId == current.Id);
-            current = nextConnection == null ? null : Events.FirstOrDefault(i => i.Id == nextConnection.Link.ToEventId);
+            TimelineEvent? current = head;
+            while (current != null && visitedIds.Add(current.Id))
+            {
+                SetLegacyOrder(current, linkType, order++);
+                TimelineConnectionViewModel? nextConnection = Connections.FirstOrDefault(i =>
+                    i.Link.LinkType == linkType && i.Link.FromEventId == current.Id);
+                current = nextConnection == null ? null : Events.FirstOrDefault(i => i.Id == nextConnection.Link.ToEventId);
+            }
         }
 
         // ほかの出来事とはつながっていない出来事も、ID順に最後に続きとして加えます。

@@ -18,6 +18,7 @@ public partial class AddNewRelationWindow : System.Windows.Window
         AddRelationViewModel viewModel = new AddRelationViewModel(relationsService, characterService);
         DataContext = viewModel;
         viewModel.IsCanBeClosed += CloseIt;
+        Closed += (_, _) => UIHelper.ClearEffect();
         InitializeComponent();
     }
 
