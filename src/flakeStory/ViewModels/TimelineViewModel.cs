@@ -329,7 +329,7 @@ public partial class TimelineViewModel : ObservableObject
         List<TimelineEvent> result = [];
         HashSet<int> visitedIds = [];
 
-        // この時点での視覚配置は、開始地点から最後までの順序付きリストに変換するだけです。
+        // Визуальная раскладка здесь лишь превращает связи в упорядоченный список от начала каждой цепочки до её конца.
         foreach (TimelineEvent startEvent in Events!
                      .Where(i => !targetIds.Contains(i.Id))
                      .OrderBy(i => GetLegacyOrder(i, linkType))
@@ -337,7 +337,7 @@ public partial class TimelineViewModel : ObservableObject
         {
             AddVisualChain(startEvent, outgoingConnections, visitedIds, result);
         }
-        // どの連鎖にも属さない孤立した出来事も、元の順序の最後につなげます。
+        // События, не входящие ни в одну цепочку, добавляются в конец в прежнем порядке.
         foreach (TimelineEvent startEvent in Events
                      .OrderBy(i => GetLegacyOrder(i, linkType))
                      .ThenBy(i => i.Id))
@@ -414,7 +414,7 @@ public partial class TimelineViewModel : ObservableObject
     {
         HashSet<int> targetIds = Connections.Where(i => i.Link.LinkType == linkType)
             .Select(i => i.Link.ToEventId).ToHashSet();
-        // 先頭になる出来事を見つけ、次々につながる順で1から番号を付け直します。
+        // Находим начальные события и нумеруем заново с 1 в порядке следования связей.
         HashSet<int> visitedIds = [];
         int order = 1;
         foreach (TimelineEvent head in Events.Where(i => !targetIds.Contains(i.Id) && Connections.Any(c =>
@@ -431,7 +431,7 @@ public partial class TimelineViewModel : ObservableObject
             }
         }
 
-        // ほかの出来事とはつながっていない出来事も、ID順に最後に続きとして加えます。
+        // События, не связанные с другими, добавляются в конец по порядку идентификаторов.
         foreach (TimelineEvent orphan in Events.Where(i => !visitedIds.Contains(i.Id)).OrderBy(i => i.Id))
         {
             SetLegacyOrder(orphan, linkType, order++);
