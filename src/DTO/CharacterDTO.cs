@@ -38,7 +38,7 @@ public partial class CharacterDTO : ObservableObject
     /// <summary>
     /// Внешность из JSON, сохранённого в персонаже
     /// </summary>
-    public void SetApperance(string? json)
+    public void SetAppearance(string? json)
     {
         Appearance = string.IsNullOrEmpty(json) ? new() : JsonSerializer.Deserialize<Appearance>(json) ?? new();
         Appearance.PropertyChanged += (_, _) => OnPropertyChanged(nameof(Appearance));

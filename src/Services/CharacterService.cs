@@ -68,7 +68,7 @@ public class CharacterService
             BookId = character.BookId,
             Relationships = LoadRelationships(dbContext, character.Id)
         };
-        dto.SetApperance(character.Appearance);
+        dto.SetAppearance(character.Appearance);
         dto.SetPersonality(character.Personality);
         return dto;
     }
@@ -134,13 +134,13 @@ public class CharacterService
         dbContext.SaveChanges();
         characterDTO.Id = character.Id;
         characterDTO.BookId = character.BookId;
-        characterDTO.SetApperance(null);
+        characterDTO.SetAppearance(null);
         characterDTO.SetPersonality(null);
         characterDTO.PropertyChanged += IsCharacterChanged;
         return characterDTO;
     }
 
-    internal void RemoveService(CharacterDTO currentCharacter)
+    internal void RemoveCharacter(CharacterDTO currentCharacter)
     {
         using var dbContext = dbContextFactory.CreateDbContext();
         Character? character = dbContext.Characters.FirstOrDefault(x => x.Id == currentCharacter.Id);

@@ -34,7 +34,7 @@ public class CharacterTests : TestDatabase
         CharacterService service = new(Factory);
         CharacterDTO read = Assert.Single(service.GetCharacters(book));
         Assert.Equal(("Алиса", "серые", "темнота", "сирота"), (read.Name, read.Appearance.Eyes, read.Personality.Fear, read.Biography));
-        service.RemoveService(read);
+        service.RemoveCharacter(read);
         Assert.Empty(new CharacterService(Factory).GetCharacters(book));
     }
 
@@ -48,7 +48,7 @@ public class CharacterTests : TestDatabase
         dialog.SetCurrentCharacter(alice);
         dialog.SelectedCharacter = Assert.Single(dialog.Characters);
         dialog.SelectedType = dialog.RelationshipTypes.First(i => i.Name == "Друг");
-        dialog.IsMatual = true;
+        dialog.IsMutual = true;
         dialog.CreateRelationCommand.Execute(null);
 
         Relationship toBob = Assert.Single(alice.Relationships);

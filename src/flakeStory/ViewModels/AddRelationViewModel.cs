@@ -24,7 +24,7 @@ public partial class AddRelationViewModel : ObservableObject
     [ObservableProperty]
     private RelationshipType selectedType = null!;
     [ObservableProperty]
-    private bool isMatual;
+    private bool isMutual;
 
     private CharacterDTO currentCharacter;
 
@@ -57,17 +57,17 @@ public partial class AddRelationViewModel : ObservableObject
                 FromCharacterId = currentCharacter.Id,
                 ToCharacterId = SelectedCharacter.Id,
                 TypeId = SelectedType.Id,
-                IsMutual = IsMatual
+                IsMutual = IsMutual
             };
             relationsService.AddRelation(relationship);
-            if(IsMatual)
+            if(IsMutual)
             {
                 Relationship relationship2 = new Relationship()
                 {
                     FromCharacterId = SelectedCharacter.Id,
                     ToCharacterId = currentCharacter.Id,
                     TypeId = SelectedType.Id,
-                    IsMutual = IsMatual
+                    IsMutual = IsMutual
                 };
                 relationsService.AddRelation(relationship2);
             }

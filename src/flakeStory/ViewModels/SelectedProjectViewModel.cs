@@ -147,7 +147,7 @@ namespace flakeStory.ViewModels
 
                 if (result == MessageBoxResult.Primary)
                 {
-                    characterService.RemoveService(CurrentCharacter);
+                    characterService.RemoveCharacter(CurrentCharacter);
                     Characters.Remove(CurrentCharacter);
                     CurrentCharacter = null;
                 }
