@@ -26,7 +26,7 @@ namespace flakeStory.Services
             saveFile.RestoreDirectory = true;
             if (saveFile.ShowDialog() == true)
             {
-                var document = DocX.Create(@saveFile.FileName);
+                var document = DocX.Create(saveFile.FileName);
                 document.InsertParagraph($"План книги {book.Name}").FontSize(18).Bold(true).Alignment = Xceed.Document.NET.Alignment.center;
                 var sinopsisTable = document.AddTable(3, 2);
                 sinopsisTable.Design = Xceed.Document.NET.TableDesign.TableGrid;
@@ -75,7 +75,7 @@ namespace flakeStory.Services
                 }
 
                 document.Save("");
-                var successDialog = new Wpf.Ui.Controls.MessageBox { Title = "Успешно", Content = $"Документ успешно выгружен" };
+                var successDialog = new Wpf.Ui.Controls.MessageBox { Title = "Успешно", Content = "Документ успешно выгружен" };
                 successDialog.ShowDialogAsync(true);
             }
         }
@@ -92,7 +92,7 @@ namespace flakeStory.Services
         private void fillCharData(DocX document, CharacterDTO character)
         {
             document.InsertParagraph(character.Name).FontSize(15).Bold(true).Alignment = Xceed.Document.NET.Alignment.left;
-            document.InsertParagraph($"Основное описание").FontSize(13).Bold(true).Alignment = Xceed.Document.NET.Alignment.left;
+            document.InsertParagraph("Основное описание").FontSize(13).Bold(true).Alignment = Xceed.Document.NET.Alignment.left;
             var constitution = document.InsertParagraph("Телосложение: ").FontSize(12).Bold(true);
             constitution.Alignment = Xceed.Document.NET.Alignment.left;
             constitution.Append(character.Appearance.Constitution).Italic();

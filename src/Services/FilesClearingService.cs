@@ -13,7 +13,7 @@ namespace flakeStory.Services
         {
             List<string> picturesPaths = [.. loadedBooks.Select(i=>i.Cover)];
             List<string> usedPicturesPaths = [];
-            foreach (string path in picturesPaths.ToList())
+            foreach (string path in picturesPaths)
             {
                 if(path == null || path.Trim() == string.Empty) { continue; }
                 usedPicturesPaths.Add(System.IO.Path.GetFullPath(path));

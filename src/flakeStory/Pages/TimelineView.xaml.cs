@@ -44,7 +44,7 @@ public partial class TimelineView : UserControl
         {
             linkFrom = timelineEvent;
             linkType = type;
-            LinkPreview.X1 = LinkPreview.X2 = timelineEvent.DisplayNodeX + 190;
+            LinkPreview.X1 = LinkPreview.X2 = timelineEvent.DisplayNodeX + TimelineConnectionViewModel.NodeWidth;
             LinkPreview.Y1 = LinkPreview.Y2 = timelineEvent.DisplayNodeY + TimelineConnectionViewModel.GetAnchorY(type);
             LinkPreview.Visibility = Visibility.Visible;
         }

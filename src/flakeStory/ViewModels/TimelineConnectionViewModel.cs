@@ -7,7 +7,7 @@ namespace flakeStory.ViewModels;
 
 public sealed class TimelineConnectionViewModel : INotifyPropertyChanged
 {
-    private const double NodeWidth = 190;
+    public const double NodeWidth = 190;
     private const double NarrationAnchorY = 17;
     private const double ChronologyAnchorY = 73;
     private bool isSelected;
